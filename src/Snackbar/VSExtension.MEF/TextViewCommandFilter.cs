@@ -48,7 +48,7 @@ namespace VALRELIO.Studio.VSExtension.MEF
         {
             this.dte = dte;
             _formatWhenSave = true;
-            var iDE = dte["TPlatform", "IDE"];
+            var iDE = dte.get_Properties("TPlatform", "IDE");
             if (iDE != null)
             {
                 var formatWhenSaveConfig = iDE.Item("FormatWhenSave");
