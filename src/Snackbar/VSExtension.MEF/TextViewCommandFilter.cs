@@ -31,8 +31,7 @@ namespace VALRELIO.Studio.VSExtension.MEF
                 return;
 
             var dte = ServiceProvider.GetService(typeof(DTE)) as DTE;
-            Func<CommandFilter> createCommandFilter = () => new CommandFilter(textViewAdapter, dte);
-            var options = view.Properties.GetOrCreateSingletonProperty(createCommandFilter);
+            view.Properties.GetOrCreateSingletonProperty(() => new CommandFilter(textViewAdapter, dte));
         }
     }
 
