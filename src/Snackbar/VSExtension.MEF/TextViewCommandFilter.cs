@@ -72,12 +72,12 @@ namespace VALRELIO.Studio.VSExtension.MEF
                     var clip = Clipboard.GetDataObject();
                     if (clip.GetDataPresent(DataFormats.Rtf))
                     {
-                        var v = clip.GetData(DataFormats.Rtf) as string;
-                        var v1 = Regex.Replace(v, @"\\uinput2(?<uc>\\u-?\d*)\s..", m => m.Groups["uc"].Value + "?");
+                        var rtf = clip.GetData(DataFormats.Rtf) as string;
+                        var newRtf = Regex.Replace(rtf, @"\\uinput2(?<uc>\\u-?\d*)\s..", m => m.Groups["uc"].Value + "?");
                         DataObject newDataObject = new DataObject();
                         foreach (var formatName in clip.GetFormats())
                         {
-                            newDataObject.SetData(formatName, formatName == "Rich Text Format" ? v1 : clip.GetData(formatName));
+                            newDataObject.SetData(formatName, formatName == DataFormats.Rtf ? newRtf : clip.GetData(formatName));
                         }
                         Clipboard.SetDataObject(newDataObject, true);
                     }
