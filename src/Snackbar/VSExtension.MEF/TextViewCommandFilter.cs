@@ -47,10 +47,10 @@ namespace VALRELIO.Studio.VSExtension.MEF
         {
             this.dte = dte;
             _formatWhenSave = true;
-            var iDE = dte.get_Properties("TPlatform", "IDE");
-            if (iDE != null)
+            var ideProperties = dte.get_Properties("TPlatform", "IDE");
+            if (ideProperties != null)
             {
-                var formatWhenSaveConfig = iDE.Item("FormatWhenSave");
+                var formatWhenSaveConfig = ideProperties.Item("FormatWhenSave");
                 if (formatWhenSaveConfig != null)
                 {
                     var formatSaveStr = formatWhenSaveConfig.Value.ToString();
